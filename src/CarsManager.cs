@@ -124,9 +124,9 @@ public class CarsManager : MonoBehaviour
     /// </summary>
     private void ApplyStatsToCar(int carIndex)
     {
-        // Stored per car index as an Encode value. A fixed default code is used when nothing is
-        // saved yet.
-        stats = PlayerPrefs.GetInt("Stats_" + carIndex, 0xaaa);
+        // Stored per car index as an Encode value. Nothing saved yet means every stat at level 0,
+        // as the shop shows it.
+        stats = PlayerPrefs.GetInt("Stats_" + carIndex, 0);
 
         var carctrl = cars[carIndex].GetComponent<RCCCarControllerV2>();
         // Each upgrade step adds fixed amounts. accel 3 gives torque 2600 and brake 1800. mobil 5
