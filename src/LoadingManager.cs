@@ -195,6 +195,7 @@ public class LoadingManager : MonoBehaviour
                 break;
         }
 
+        UpdateDotsLoadingState();
         UpdateProgressBar();
 
 
