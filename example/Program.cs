@@ -82,7 +82,8 @@ public static class Program
     static GameObject PlayerCar()
     {
         var cars = UnityEngine.Object.FindObjectOfType<CarsManager>();
-        return cars == null ? null : cars.cars.FirstOrDefault(c => c.activeInHierarchy && c == cars.cars[MainManager.Instance.GetSelectedCar() - 1]);
+        var car = cars == null ? null : cars.cars[MainManager.Instance.GetSelectedCar() - 1];
+        return car != null && car.activeInHierarchy ? car : null;
     }
 
     static bool Collide(GameObject car, Func<Collider, bool> which, float speed)
