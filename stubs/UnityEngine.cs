@@ -123,11 +123,12 @@ namespace UnityEngine
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.GetValue(component) is Object value && map.TryGetValue(value, out var copy))
+                    object value = field.GetValue(component);
+                    if (value is Object original && map.TryGetValue(original, out var copy))
                     {
                         field.SetValue(component, copy);
                     }
-                    else if (field.GetValue(component) is Object[] array)
+                    else if (value is Object[] array)
                     {
                         var copies = (Object[])array.Clone();
                         for (int i = 0; i < copies.Length; i++)
