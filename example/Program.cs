@@ -39,7 +39,6 @@ public static class Program
     {
         string[] words = line.Trim().Split(' ', 2);
         string argument = words.Length > 1 ? words[1] : "";
-        var car = PlayerCar();
         switch (words[0])
         {
             case "frames":
@@ -58,14 +57,15 @@ public static class Program
             case "hit":
                 if (!float.TryParse(argument, out float speed))
                     return "hit needs a speed";
-                if (!Collide(car, c => c.gameObject.name == "Obstacle", speed))
+                if (!Collide(c => c.gameObject.name == "Obstacle", speed))
                     return "no car on the road to hit anything";
                 break;
             case "crash":
-                if (!Collide(car, c => c.CompareTag("GameOver") && !c.isTrigger, 0))
+                if (!Collide(c => c.CompareTag("GameOver") && !c.isTrigger, 0))
                     return "no car on the road to crash";
                 break;
             case "fall":
+                var car = PlayerCar();
                 var water = UnityEngine.Object.FindObjectsOfType<Collider>().FirstOrDefault(c => c.CompareTag("GameOver") && c.isTrigger);
                 if (car == null || water == null)
                     return "no car and water to fall into";
@@ -86,8 +86,9 @@ public static class Program
         return car != null && car.activeInHierarchy ? car : null;
     }
 
-    static bool Collide(GameObject car, Func<Collider, bool> which, float speed)
+    static bool Collide(Func<Collider, bool> which, float speed)
     {
+        var car = PlayerCar();
         var other = UnityEngine.Object.FindObjectsOfType<Collider>().FirstOrDefault(which);
         if (car == null || other == null)
             return false;
