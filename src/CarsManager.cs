@@ -181,8 +181,8 @@ public class CarsManager : MonoBehaviour
 
         CameraManager.Instance.ShutdownAllCameras();
         // All chase cameras are switched off first. Setting mustRotate then turns on only the
-        // car's end camera.
-        carmod.GetComponentInChildren<EndGameCarCenter>().mustRotate = true;
+        // car's end camera. The car stays hidden until the frame ends, so inactive children count.
+        carmod.GetComponentInChildren<EndGameCarCenter>(true).mustRotate = true;
 
         var rccModControll = carmod.GetComponent<RCCCarControllerV2>();
         rccModControll.engineRunning = false;

@@ -209,12 +209,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Itself first, then its children, inactive ones too.
+        /// Itself first, then its children; inactive objects only when includeInactive is set.
         /// </summary>
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
+            if (!includeInactive && !activeInHierarchy)
+                return default(T);
             var own = GetComponent<T>();
-            return own != null ? own : transform.children.Select(c => c.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
+            return own != null ? own : transform.children.Select(c => c.gameObject.GetComponentInChildren<T>(includeInactive)).FirstOrDefault(c => c != null);
         }
 
         public T AddComponent<T>() where T : Component
@@ -246,9 +248,9 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            return go.GetComponentInChildren<T>();
+            return go.GetComponentInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()
