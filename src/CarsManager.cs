@@ -41,6 +41,7 @@ public class CarsManager : MonoBehaviour
         // Leftover speed and spin are cleared before the car is moved to the start.
         var rb = car.GetComponent<Rigidbody>();
         rb.velocity = Vector3.zero;
+        rb.angularVelocity = Vector3.zero;
         rb.rotation = Quaternion.Euler(Vector3.zero);
         rb.ResetInertiaTensor();
         car.GetComponent<RCCCarControllerV2>().repairNow = true;
@@ -168,6 +169,7 @@ public class CarsManager : MonoBehaviour
         StartCoroutine(RespawnCar());
         Rigidbody rb = carmod.GetComponent<Rigidbody>();
         rb.velocity = Vector3.zero;
+        rb.angularVelocity = Vector3.zero;
         rb.rotation = Quaternion.Euler(Vector3.zero);
         rb.ResetInertiaTensor();
 

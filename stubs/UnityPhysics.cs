@@ -81,6 +81,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
+        public Vector3 angularVelocity;
         public bool isKinematic;
 
         public Quaternion rotation

@@ -160,8 +160,10 @@ public class GameTests : GameTest
     public void Choosing_a_level_takes_the_car_to_its_start()
     {
         Game();
+        Car().GetComponent<Rigidbody>().angularVelocity = new Vector3(0, 5, 0);
         Do("click SelectLevelN 3");
         Near(new Vector3(400, 1, 0), Car().transform.position);
+        Assert.Equal(Vector3.zero, Car().GetComponent<Rigidbody>().angularVelocity);
     }
 
     [Fact]
