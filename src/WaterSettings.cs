@@ -20,6 +20,7 @@ public class WaterSettings : MonoBehaviour {
     /// Each button pair shifts the offset by a fixed step; true adds and false subtracts.
     /// </summary>
     public void Near001(bool increase) {
+        if (targetWater == null) return;
         if (increase)
             targetWater.clipPlaneOffset += 0.01f;
         else
@@ -27,6 +28,7 @@ public class WaterSettings : MonoBehaviour {
     }
 
     public void Near01(bool increase) {
+        if (targetWater == null) return;
         if (increase)
             targetWater.clipPlaneOffset += 0.1f;
         else
@@ -34,6 +36,7 @@ public class WaterSettings : MonoBehaviour {
     }
 
     public void Far10(bool increase) {
+        if (targetWater == null) return;
         if (increase)
             targetWater.clipPlaneOffset += 10f;
         else
@@ -41,6 +44,7 @@ public class WaterSettings : MonoBehaviour {
     }
 
     public void Far100(bool increase) {
+        if (targetWater == null) return;
         if (increase)
             targetWater.clipPlaneOffset += 100f;
         else
