@@ -366,7 +366,7 @@ public class MainManager : MonoBehaviour
         SwitchToScreen(fadeAwayScreen);
         shouldRestart = true;
     }
-    #endregion GAME_STEERING
+    #endregion APP_STEERING
 
     #region GETTERS
     public int GetSelectedLevel()

@@ -45,7 +45,7 @@ public class ShopManager : MonoBehaviour
     public GameObject prevCar;
     public GameObject nextCar;
     public StatView[] statViews;
-    #endregion LOCATIONS_SCREEN
+    #endregion SHOP_SCREEN
 
     #region LOCATIONS_SCREEN
     [Header("Locations")]
