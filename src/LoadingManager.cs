@@ -78,7 +78,7 @@ public class LoadingManager : MonoBehaviour
     void UpdateProgressBar()
     {
         if (loadingProgress)
-            loadingProgress.fillAmount = 1.0f * ((float)objectsLoaded / (float)objectsTotal);
+            loadingProgress.fillAmount = (float)objectsLoaded / objectsTotal;
     }
 
     /// <summary>

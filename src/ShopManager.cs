@@ -297,7 +297,7 @@ public class ShopManager : MonoBehaviour
         PlayerPrefs.SetInt("Score", score - statCosts[index][carStats[selectedCar - 1][index]]);
         ++carStats[selectedCar - 1][index];
         // All of a car's stats are stored as one int through Encode. RefreshAll reads them back
-        // with an int cast.
+        // through CarStats' conversion from int.
         PlayerPrefs.SetInt("Stats_" + (selectedCar - 1), carStats[selectedCar - 1].Encode());
 
         LANRIDORFlurry.Instance.pSetEventNameKeyVal("Upgrade", 
@@ -338,7 +338,7 @@ public class ShopManager : MonoBehaviour
         for (int i = 0; i < allCars.Length; i++)
         {
             ownedCars[i] = PlayerPrefs.GetInt("Car_" + i + "_owned", i == 0 ? 1 : 0) == 1;
-            carStats[i] = (CarStats)PlayerPrefs.GetInt("Stats_" + i,
+            carStats[i] = PlayerPrefs.GetInt("Stats_" + i,
                 0);
         }
 
@@ -364,7 +364,7 @@ public class ShopManager : MonoBehaviour
             for (int i = 0; i < statViews.Length; i++)
             {
                 bool hasIt = ownedCars[selectedCar - 1];
-                int statLevel = (int)carStats[selectedCar - 1][i];
+                int statLevel = carStats[selectedCar - 1][i];
                 int maxLevel = statCosts[i].Length;
                 // At max level the cost is shown as 0, and StatView shows the max marker instead
                 // of the button.
