@@ -130,11 +130,9 @@ public class MainManager : MonoBehaviour
         // setup label prefab to appear at contact point
         RectTransform trans = notification.transform as RectTransform;
         DamageScore damage_score = notification.GetComponent<DamageScore>();
-        Vector2 referenceResolution = FindObjectOfType<CanvasScaler>().referenceResolution;
-        Vector2 viewportPoint = Camera.main.WorldToViewportPoint(contactPoint);
         Vector2 pointInScreen = Camera.main.WorldToScreenPoint(contactPoint);
 
-        trans.position = new Vector2(pointInScreen.x, pointInScreen.y);
+        trans.position = pointInScreen;
         damage_score.SetText("+" + score.ToString());
         damage_score.timeToLive = 2.0f;
         damage_score.distToTravel = 150;
